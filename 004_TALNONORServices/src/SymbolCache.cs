@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Text.RegularExpressions;
 using Melsator.Finance.DataProvider;
-using TALNONOR.Charts;
 
 namespace TALNONOR.Services
 {

@@ -1,6 +1,6 @@
 using System;
 using System.Net;
-using MelsaTor.Finance;
+using Melsator.Finance;
 using Melsator.Finance.DataProvider;
 
 namespace TALNONOR
