@@ -32,7 +32,8 @@ namespace TALNONOR.Tests
             info.RedirectStandardOutput = true;
             server = Process.Start(info);
             // The server writes its first line once it listens.
-            server.StandardOutput.ReadLine();
+            if (server.StandardOutput.ReadLine() == null)
+                throw new InvalidOperationException("The stand-in history server did not start: is port " + port + " in use?");
         }
 
         public void Dispose()
