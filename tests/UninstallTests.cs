@@ -34,9 +34,15 @@ namespace TALNONOR.Tests
             {
                 for (int i = 0; i < titlesAndKeys.Length; i += 2)
                 {
-                    Process answer = Process.Start("timeout", "30 xdotool search --sync --name \"^" + titlesAndKeys[i] + "$\" key --window %1 " + titlesAndKeys[i + 1]);
-                    answer.WaitForExit();
-                    Assert.Equal(0, answer.ExitCode);
+                    // A window that closes while xdotool searches fails the search, so it is tried again.
+                    int exitCode = 1;
+                    for (int attempt = 0; attempt < 3 && exitCode != 0; attempt++)
+                    {
+                        Process answer = Process.Start("timeout", "30 xdotool search --sync --name \"^" + titlesAndKeys[i] + "$\" key --window %1 " + titlesAndKeys[i + 1]);
+                        answer.WaitForExit();
+                        exitCode = answer.ExitCode;
+                    }
+                    Assert.Equal(0, exitCode);
                 }
                 Assert.True(host.WaitForExit(30000));
             }
