@@ -84,6 +84,41 @@ namespace TALNONOR.Tests
         }
 
         [Fact]
+        public void SymbolCacheSavesWhenAbsentOrOverwriting()
+        {
+            Assert.True(Directory.Exists(YahooServerFixture.CacheFolder));
+            Assert.Throws<InvalidOperationException>(() => SymbolCache.Init(YahooServerFixture.CacheFolder));
+
+            SymbolCache cache = SymbolCache.Instance;
+            SymbolCacheRecord record = new SymbolCacheRecord("WES", DateTime.Today);
+            Assert.False(cache.Contains(record));
+            Assert.Null(cache.Get(record));
+            int changes = 0;
+            EventHandler count = delegate { changes++; };
+            cache.ContentChanged += count;
+            try
+            {
+                CommonDataProvider oneRow = new CommonDataProvider(null);
+                oneRow["DATE"] = new[] { 1.0 };
+                CommonDataProvider twoRows = new CommonDataProvider(null);
+                twoRows["DATE"] = new[] { 1.0, 2.0 };
+
+                cache.EnsureRecord(oneRow, "wes");
+                cache.EnsureRecord(twoRows, "WES");
+                Assert.Equal(1, changes);
+                Assert.Equal(1, cache.Get(record).Count);
+                cache.EnsureRecord(twoRows, "WES", true);
+                Assert.Equal(2, changes);
+                Assert.Equal(new[] { 1.0, 2.0 }, cache.Get(record)["DATE"]);
+                Assert.Contains(cache.GetRecords(), r => r.Symbol == "WES" && r.Date == DateTime.Today);
+            }
+            finally
+            {
+                cache.ContentChanged -= count;
+            }
+        }
+
+        [Fact]
         public void CachedRecordIsUsedWithoutRequest()
         {
             CommonDataProvider provider = new CommonDataProvider(null);
