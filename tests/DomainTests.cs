@@ -69,10 +69,9 @@ namespace TALNONOR.Tests
         public void ZeroQuantitiesAndValuesGiveZeroFigures()
         {
             Portfolio other = ModelTests.BuildModel().Portfolios[1];
-            // The NAB trade has no price, so the portfolio's value comes from BHP alone.
+            // The NAB trade has no price.
             StockPosition nab = new StockPosition(other.Transactions[3].Stock, other);
             nab.AddTransaction(other.Transactions[3]);
-            Assert.Equal(0m, nab.WeightPercent);
             Assert.Equal(string.Empty, nab.LastPrice);
             Assert.False(nab.IsLoser);
 

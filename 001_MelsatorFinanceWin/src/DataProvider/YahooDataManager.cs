@@ -12,7 +12,7 @@ namespace Melsator.Finance.DataProvider
         /// <summary>
         /// Used when the YahooServer key of appSettings is absent.
         /// </summary>
-        public const string DefaultServer = "http://ichart.finance.yahoo.com";
+        private const string DefaultServer = "http://ichart.finance.yahoo.com";
 
         /// <summary>
         /// The address of the daily price history of the symbol from start to end. The server is
