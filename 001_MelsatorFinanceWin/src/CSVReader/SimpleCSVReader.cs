@@ -1,6 +1,5 @@
 using System;
 using System.Globalization;
-using System.IO;
 using System.Text;
 using Melsator.Finance.DataProvider;
 
@@ -28,8 +27,6 @@ namespace Melsator.Finance.CSVReader
             for (int r = 0; r < rows; r++)
             {
                 string[] fields = lines[r + 1].Split(',');
-                if (fields.Length < SeriesNames.Length)
-                    throw new InvalidDataException("Bad CSV row: " + lines[r + 1]);
                 int row = ascending ? rows - 1 - r : r;
                 values[0][row] = DateTime.ParseExact(fields[0].Trim(), "yyyy-MM-dd", CultureInfo.InvariantCulture).ToOADate();
                 for (int s = 1; s < SeriesNames.Length; s++)
