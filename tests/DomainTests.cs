@@ -41,7 +41,7 @@ namespace TALNONOR.Tests
             main.Transactions[1].Taxes = 1m;
             new RealtimeDataRecord { Code = "bhp" }.CompleteFetch();
             new RealtimeDataRecord { Code = "CBA" }.CompleteFetch();
-            Assert.Equal(new[] { "PricePerUnit", "BrokerageTax", "LastPrice" }, changes);
+            Assert.Equal(new[] { "PricePerUnitAsString", "BrokerageTax", "LastPrice" }, changes);
 
             main.Transactions[0].Stock.LastPrice = 20m;
             Assert.True(position.IsLoser);

@@ -36,12 +36,12 @@ namespace TALNONOR.Tests
 
         void Service_DownloadStarted(object sender, StockDownloadStartedEventArgs e)
         {
-            events.Add("Started " + e.Stock.Code);
+            lock (events) events.Add("Started " + e.Stock.Code);
         }
 
         void Service_DownloadComplete(object sender, DownloadCompleteEventArgs e)
         {
-            events.Add("Complete");
+            lock (events) events.Add("Complete");
             success = e.Success;
             completed.Set();
         }
@@ -49,11 +49,18 @@ namespace TALNONOR.Tests
         [Fact]
         public void DownloadStockFillsTheSymbolCache()
         {
+            // The second download starts before the first completes, and each is cached under its own code.
+            CountdownEvent both = new CountdownEvent(2);
+            EventHandler<DownloadCompleteEventArgs> count = delegate { both.Signal(); };
+            StockDownloadService.Instance.DownloadComplete += count;
             StockDownloadService.Instance.DownloadStock(new Stock { Code = "BHP" }, DateTime.Today, false);
+            StockDownloadService.Instance.DownloadStock(new Stock { Code = "CBA" }, DateTime.Today, false);
 
-            Assert.True(completed.WaitOne(10000));
-            Assert.Equal(new[] { "Started BHP", "Complete" }, events);
+            Assert.True(both.Wait(10000));
+            StockDownloadService.Instance.DownloadComplete -= count;
+            Assert.Equal(new[] { "Started BHP", "Started CBA", "Complete", "Complete" }, events);
             Assert.True(success);
+            Assert.Equal(3, SymbolCache.Instance.Get(new SymbolCacheRecord("CBA", DateTime.Today)).Count);
             CommonDataProvider provider = SymbolCache.Instance.Get(new SymbolCacheRecord("bhp", DateTime.Today));
             Assert.Equal(5, provider.Count);
             Assert.Equal(new DateTime(2026, 12, 7), DateTime.FromOADate(provider["DATE"][0]));

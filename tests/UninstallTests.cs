@@ -65,9 +65,9 @@ namespace TALNONOR.Tests
             foreach (string folder in folders)
                 Assert.True(Directory.Exists(folder));
 
-            Directory.Delete(Path.Combine(configHome, "TALNONOR"), true);
+            // With no ApplicationData folder the roaming folders can't be listed.
+            Directory.Delete(configHome, true);
             Uninstall("Delete settings", "Return", "Error when deleting settings", "Return");
-            Assert.True(Directory.Exists(folders[1]));
         }
     }
 }

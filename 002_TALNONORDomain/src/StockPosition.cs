@@ -75,7 +75,7 @@ namespace TALNONOR.Domain
                 OnPropertyChanged("Date");
 
             if (e.PropertyName == "PricePerUnit")
-                OnPropertyChanged("PricePerUnit");
+                OnPropertyChanged("PricePerUnitAsString");
         }
 
         #region Properties

@@ -33,7 +33,8 @@ namespace TALNONOR.InstallerActions
             try
             {
                 // Delete TALNONOR out-of-box settings
-                System.IO.Directory.Delete(TALNONORFolder, true);
+                if (System.IO.Directory.Exists(TALNONORFolder))
+                    System.IO.Directory.Delete(TALNONORFolder, true);
 
                 // Delete C:\Users\<username>\AppData\Roaming\TALNONOR.exe_Url_*\
                 paths = System.IO.Directory.GetDirectories(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData),

@@ -55,7 +55,7 @@ namespace TALNONOR
             // The full history up to now is requested. The date argument only keys the cache
             // lookup.
             Uri uri = new Uri(YahooDataManager.FormatUrl(stock.Code.Trim(), DateTime.MinValue, DateTime.Now));
-            _webClient.DownloadDataAsync(uri);
+            _webClient.DownloadDataAsync(uri, _stock);
 
             var downloadStartedEvent = new Domain.StockDownloadStartedEventArgs(stock);
             // Raised after the request is queued, and handlers may set Cancel.
@@ -103,11 +103,12 @@ namespace TALNONOR
 
         void _webClient_DownloadDataCompleted(object sender, DownloadDataCompletedEventArgs e)
         {
-            // Only a successful result is parsed into the symbol cache.
+            // Only a successful result is parsed into the symbol cache, under the code of the stock
+            // that this request was made for.
             if (!e.Cancelled && e.Error == null)
             {
                 var provider = Melsator.Finance.CSVReader.SimpleCSVReader.LoadYahooCSV(e.Result, null, true);
-                Services.SymbolCache.Instance.EnsureRecord(provider, _stock.Code, true);
+                Services.SymbolCache.Instance.EnsureRecord(provider, ((Domain.Stock)e.UserState).Code, true);
             }
 
             _error = e.Error;
