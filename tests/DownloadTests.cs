@@ -53,11 +53,16 @@ namespace TALNONOR.Tests
             CountdownEvent both = new CountdownEvent(2);
             EventHandler<DownloadCompleteEventArgs> count = delegate { both.Signal(); };
             StockDownloadService.Instance.DownloadComplete += count;
-            StockDownloadService.Instance.DownloadStock(new Stock { Code = "BHP" }, DateTime.Today, false);
-            StockDownloadService.Instance.DownloadStock(new Stock { Code = "CBA" }, DateTime.Today, false);
-
-            Assert.True(both.Wait(10000));
-            StockDownloadService.Instance.DownloadComplete -= count;
+            try
+            {
+                StockDownloadService.Instance.DownloadStock(new Stock { Code = "BHP" }, DateTime.Today, false);
+                StockDownloadService.Instance.DownloadStock(new Stock { Code = "CBA" }, DateTime.Today, false);
+                Assert.True(both.Wait(10000));
+            }
+            finally
+            {
+                StockDownloadService.Instance.DownloadComplete -= count;
+            }
             Assert.Equal(new[] { "Started BHP", "Started CBA", "Complete", "Complete" }, events);
             Assert.True(success);
             Assert.Equal(3, SymbolCache.Instance.Get(new SymbolCacheRecord("CBA", DateTime.Today)).Count);
