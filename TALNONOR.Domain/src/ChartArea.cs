@@ -35,18 +35,15 @@ namespace TALNONOR.Domain
             // Removals are collected first because a List cannot be changed while it is
             // enumerated.
             var indicatorsToRemove = new List<string>();
-            var indicator = string.Empty;
-            foreach (var indicatorTmp in Indicators)
+            foreach (var indicator in Indicators)
             {
-                indicator = indicatorTmp;
                 // Case-insensitive, so "FML.Main" is kept as well. Duplicate entries of other
                 // indicators are each removed.
                 if (indicator.ToLower() != "fml.main")
                     indicatorsToRemove.Add(indicator);
             }
-            foreach (var indicatorToRemoveTmp in indicatorsToRemove)
+            foreach (var indicator in indicatorsToRemove)
             {
-                indicator = indicatorToRemoveTmp;
                 indicators.Remove(indicator);
             }
         }
